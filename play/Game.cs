@@ -36,7 +36,7 @@ public static class Game
         Engine.scenes["Demo"] = () =>
         {
             MainCamera();
-            Make("demo").AddComponent<Demo>().curTower = Engine.MakePrefab(Make("demo"));
+            Make("demo").AddComponent<Demo>().curTower = Engine.MakePrefab(Sphere(Make("demo"), 1.5f, false).gameObject);
             Spot(5, 5);
             Spot(10, 5);
             Spot(15, 5);

@@ -100,8 +100,9 @@ public class GameTests
     public void ClearingLastWaveWithLivesLeftShowsWinPanel1sLater()
     {
         Do("LoadScene Level", "click 8 7", "selMissile true", "click 8 13", "selLaser true", "click 15 7");
-        while (!Spawn.isDone)
+        for (int frame = 0; !Spawn.isDone; frame++)
         {
+            Assert.True(frame < 3000);
             Do("wait 0.02");
         }
         Assert.DoesNotContain("win", Do("wait 0.9"));
@@ -121,8 +122,8 @@ public class GameTests
     [Fact]
     public void DemoBuildsOnFreeBaseSpotAndPrintsEveryHit()
     {
-        string spot = "spot 5,5 (UnityEngine.GameObject)\n";
-        Assert.StartsWith(spot + "Demo, time scale 1\ndemo tower on spot 5,5", Do("LoadScene Demo", "click 5 5"));
-        Assert.Equal(spot + spot + "Demo, time scale 1\ndemo tower on spot 5,5\n", Do("click 5 5"));
+        Assert.StartsWith("spot 5,5 (UnityEngine.GameObject)\nDemo", Do("LoadScene Demo", "click 5 5"));
+        string tower = "demo (UnityEngine.GameObject)\n";
+        Assert.Equal(tower + tower + "Demo, time scale 1\ndemo tower on spot 5,5\n", Do("click 5 5"));
     }
 }
