@@ -10,7 +10,11 @@ namespace UnityEngine.AI
         public float speed = 3.5f;
         Vector3? destination;
 
-        public bool SetDestination(Vector3 target) => (destination = target).HasValue;
+        public bool SetDestination(Vector3 target)
+        {
+            destination = target;
+            return true;
+        }
 
         void Update()
         {
