@@ -34,7 +34,7 @@ public class Bullet : MonoBehaviour
         {
             //碰撞后自己消失
             Destroy(this.gameObject);
-            target.GetComponent<Mon>().GetDam(dam);
+            collision.gameObject.GetComponent<Mon>().GetDam(dam);
         }
     }
 }

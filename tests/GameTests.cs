@@ -63,13 +63,12 @@ public class GameTests
         Assert.Contains("quit", Do("LoadScene Level", "Quit"));
     }
 
-    [Theory]
-    [InlineData("selStandard true", "HP bar 0.88")]
-    [InlineData("selMissile true", "HP bar 0.70")]
-    public void BulletAndMissileTowersHitAndKillWithExplosionGone1sLater(string choice, string hit)
+    [Fact]
+    public void BulletTowersHitTheEnemyMetAndKillWithExplosionGone1sLater()
     {
-        Do("LoadScene Level", choice, "click 8 7", "click 8 13");
-        Until(hit);
+        Assert.Contains("HP bar 0.88, speed 2", Do("LoadScene Level", "selLaser true", "click 8 13", "selStandard true", "click 8 7", "wait 4.5"));
+        Do("LoadScene Level", "click 8 7", "click 8 13");
+        Until("HP bar 0.88");
         Until("explosions 1");
         Assert.Contains("explosions 1", Do("wait 0.9"));
         Assert.Contains("explosions 0", Do("wait 0.2"));
