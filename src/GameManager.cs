@@ -44,7 +44,7 @@ public class GameManager : MonoBehaviour {
         {
             // Runs every frame while isDone holds, so a new coroutine starts each frame until the
             // scene changes.
-            StartCoroutine(dis());
+            StartCoroutine(ShowWin());
 
         }
         // Escape still toggles pause after the win screen shows; only the loss branch returns
@@ -65,7 +65,7 @@ public class GameManager : MonoBehaviour {
             }
         }
     }
-    IEnumerator dis()
+    IEnumerator ShowWin()
     {
         yield return new WaitForSeconds(1f);
         winEnding.SetActive(true);
