@@ -26,11 +26,11 @@ public class Buid : MonoBehaviour {
         {
             // The hit collider is the build spot itself, and new towers are parented to it so its
             // child count marks it as taken.
-            GameObject tower = hitInfo.collider.gameObject;
-            if (tower.transform.childCount == 0)
+            GameObject spot = hitInfo.collider.gameObject;
+            if (spot.transform.childCount == 0)
             {
-                GameObject instancetower = Instantiate(curTower, tower.transform.position, Quaternion.identity);
-                instancetower.transform.parent = tower.transform;
+                GameObject instancetower = Instantiate(curTower, spot.transform.position, Quaternion.identity);
+                instancetower.transform.parent = spot.transform;
             }
         }
     }

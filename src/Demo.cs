@@ -14,18 +14,18 @@ public class Demo : MonoBehaviour
         RaycastHit hitInfo;
         if (Input.GetMouseButtonDown(0) && Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hitInfo))
         {
-            GameObject tower = hitInfo.collider.gameObject;
+            GameObject hit = hitInfo.collider.gameObject;
             // Logs whatever was hit, whether or not a tower is placed.
-            print(tower);
+            print(hit);
 
-            if (tower.tag == "base" && tower.transform.childCount == 0)
+            if (hit.tag == "base" && hit.transform.childCount == 0)
             {
-                GameObject instancetower = Instantiate(curTower, tower.transform.position, Quaternion.identity);
-                instancetower.transform.parent = tower.transform;
+                GameObject instancetower = Instantiate(curTower, hit.transform.position, Quaternion.identity);
+                instancetower.transform.parent = hit.transform;
             }
             else
             {
-                print(tower);
+                print(hit);
             }
         }
     }
