@@ -54,8 +54,8 @@ public class Laser : MonoBehaviour
 
         // Scaled by deltaTime, so damOverTime is damage per second: 20 over 0.5 s is 10.
         target.GetComponent<Mon>().GetDam(damOverTime * Time.deltaTime);
-        // Called every frame, so each frame starts a new restore coroutine; speed returns 3 s
-        // after the last hit.
+        // Called every frame, so each frame starts a new restore coroutine; each one gives full
+        // speed back 3 s after its own hit.
         target.GetComponent<Mon>().getSlow(slowFactor);
         if (!player.isPlaying)
         {
